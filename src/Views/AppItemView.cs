@@ -204,7 +204,7 @@ namespace TaskBar.Views
                     Normal = Common.Resources.NormalMenuItemTextColor,
                 };
 
-                if (item.Text == "IDS_UNINSTALL")
+                if (item.TranslatableText == "IDS_UNINSTALL")
                 {
                     // Set after the selector so that the Uninstall item keeps its own text colour.
                     item.TextColor = Common.Resources.UninstallMenuItemTextColor;
