@@ -90,8 +90,12 @@ namespace TaskBar.Views
             }
             else if (appItems.TryGetValue(appId, out AppItemView appItem) || (appItem = AddAppItem(appId)) != null)
             {
+                string pinItemName = pinned ? "IDS_UNPIN" : "IDS_PIN";
                 appItem.ShowIndicator = running;
-                appItem.MenuItemNames = new List<string>() { pinned ? "IDS_UNPIN" : "IDS_PIN", "IDS_CLOSE", "IDS_UNINSTALL" };
+                if (appItem.MenuItemNames?[0] != pinItemName)
+                {
+                    appItem.MenuItemNames = new List<string>() { pinItemName, "IDS_CLOSE", "IDS_UNINSTALL" };
+                }
             }
         }
 
