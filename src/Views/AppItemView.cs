@@ -137,7 +137,7 @@ namespace TaskBar.Views
             Layout = new RelativeLayout();
             AddButton();
             AddIndicator();
-            // No menu exists yet, so this applies nothing. Theming takes effect once a menu has
+            // No menu exists yet, so only the indicator is themed. The menu is themed once it has
             // items.
             UpdateTheme();
 
@@ -170,6 +170,7 @@ namespace TaskBar.Views
         /// </summary>
         private void UpdateTheme()
         {
+            UpdateIndicatorTheme();
             UpdateMenuTheme();
         }
 
@@ -348,19 +349,20 @@ namespace TaskBar.Views
                 {
                     MoreMenuRemoved?.Invoke(this);
                 };
+
+                moreMenu.VisibilityChanged += (sender, e) =>
+                {
+                    // Once hidden, the taskbar input region is restored and the items are released.
+                    if (e.Visibility == false)
+                    {
+                        // Reset Taskbar input region when menu is closed.
+                        Common.DeviceInfo.Instance.SetTaskbarInputRegion();
+                        DisposeMenuItems();
+                    }
+                };
             }
 
             moreMenu.Position2D = new Position2D(moreMenuPositionX, moreMenuPositionY);
-            moreMenu.VisibilityChanged += (sender, e) =>
-            {
-                // Once hidden, the taskbar input region is restored and the items are released.
-                if (e.Visibility == false)
-                {
-                    // Reset Taskbar input region when menu is closed.
-                    Common.DeviceInfo.Instance.SetTaskbarInputRegion();
-                    DisposeMenuItems();
-                }
-            };
         }
 
         /// <summary>
