@@ -128,8 +128,8 @@ namespace TaskBar
 
         private static void Main(string[] args)
         {
-            Program makeSimplexui = new Program();
-            makeSimplexui.Run(args);
+            Program app = new Program();
+            app.Run(args);
         }
 
         internal static void SetLanguage()
