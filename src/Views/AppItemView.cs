@@ -552,8 +552,7 @@ namespace TaskBar.Views
         {
             get
             {
-                var retVal = GetValue(MenuItemNamesProperty) as List<string>;
-                return retVal;
+                return GetValue(MenuItemNamesProperty) as List<string>;
             }
             set
             {
@@ -569,8 +568,7 @@ namespace TaskBar.Views
         {
             get
             {
-                var retVal = GetValue(MenuItemSelectCommandProperty) as ICommand;
-                return retVal;
+                return GetValue(MenuItemSelectCommandProperty) as ICommand;
             }
 
             set
